@@ -293,6 +293,44 @@ public class CarController : MonoBehaviour
         GameController.extraTimeRoadEnded();
     }
 
+    private void OnTriggerEnter(Collider other)
+    {
+        if (other.gameObject.layer == layerOfEXTRA_TIME)
+            ExtraTimeColliderEnter();
+        else if (isAILayer(other.gameObject.layer))
+            AIColliderEnter(collisionTypeFor(other.gameObject.layer), other.transform.parent.GetComponent<AIController>());
+    }
+
+    private void OnTriggerStay(Collider other)
+    {
+        if (isAILayer(other.gameObject.layer))
+            AIColliderStay(collisionTypeFor(other.gameObject.layer), other.transform.parent.GetComponent<AIController>());
+    }
+
+    private void OnTriggerExit(Collider other)
+    {
+        if (other.gameObject.layer == layerOfEXTRA_TIME)
+            ExtraTimeColliderExit();
+        else if (isAILayer(other.gameObject.layer))
+            AIColliderExit();
+    }
+
+    private bool isAILayer(int layer)
+    {
+        return layer == layerOfAI_BACK || layer == layerOfAI_FRONT || layer == layerOfAI_LEFT || layer == layerOfAI_RIGHT;
+    }
+
+    private CollisionType collisionTypeFor(int layer)
+    {
+        if (layer == layerOfAI_BACK)
+            return CollisionType.FRONT;
+        if (layer == layerOfAI_FRONT)
+            return CollisionType.BACK;
+        if (layer == layerOfAI_LEFT)
+            return CollisionType.RIGHT;
+        return CollisionType.LEFT;
+    }
+
     public Vector3 getPosition()
     {
         return this.carTransform.position;

@@ -133,7 +133,8 @@ public class AsyncImageDownload : MonoBehaviour
 		}
 		if (saveName == null)
 		{
-			saveName = string.Empty;
+			saveName = filePath;
+			filePath = string.Empty;
 		}
 		filePath = "file:///" + filePath + saveName;
 		if(GetTexturLivel(saveName) == null)

@@ -1,0 +1,9 @@
+public enum ABLevelItemState
+{
+    NoNeedLoad,
+    NeedLoad,
+    NeedUpdate,
+    NeedRelease,
+    CanPlay,
+    Error
+}

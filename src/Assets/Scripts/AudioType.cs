@@ -1,0 +1,10 @@
+public enum AudioType
+{
+    UI_CLICK,
+    UI_PURCHASE,
+    CRASH,
+    HIT,
+    SKID,
+    MUZZLE,
+    HORN
+}

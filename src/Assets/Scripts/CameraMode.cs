@@ -1,0 +1,6 @@
+public enum CameraMode
+{
+    TOP,
+    HOOD,
+    BACK
+}

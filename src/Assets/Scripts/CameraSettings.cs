@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class CameraSettings
+{
+    public float offsetY;
+    public float offsetZ;
+}

@@ -1,0 +1,7 @@
+public enum CollisionType
+{
+    FRONT,
+    BACK,
+    LEFT,
+    RIGHT
+}

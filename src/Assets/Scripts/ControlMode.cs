@@ -1,0 +1,7 @@
+public enum ControlMode
+{
+    BUTTONS,
+    JOYSTICK,
+    ACCELEROMETER,
+    STEERING_WHEEL
+}

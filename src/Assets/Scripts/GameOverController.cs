@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GameOverController : MonoBehaviour
+{
+    public static bool isOpen;
+}

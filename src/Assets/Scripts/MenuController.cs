@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MenuController : MonoBehaviour
+{
+    public static MenuState menuState;
+}

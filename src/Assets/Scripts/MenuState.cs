@@ -1,0 +1,5 @@
+public enum MenuState
+{
+    LEVELSELECT,
+    INGAME
+}

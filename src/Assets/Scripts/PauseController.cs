@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PauseController : MonoBehaviour
+{
+    public static bool isOpen;
+}

@@ -1,0 +1,5 @@
+public enum TutorialStep
+{
+    BEGIN,
+    SLOWMOTION
+}
