@@ -155,13 +155,13 @@ namespace UnityEngine
                         now.Add((colliders[i], colliders[j]));
                 }
             }
-            foreach ((Collider, Collider) pair in now)
-                Touch(pair, touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
             foreach ((Collider, Collider) pair in touching)
             {
                 if (!now.Contains(pair) && pair.Item1 && pair.Item2)
                     Touch(pair, "OnTriggerExit");
             }
+            foreach ((Collider, Collider) pair in now)
+                Touch(pair, touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
             touching = now;
         }
 
