@@ -28,7 +28,7 @@ public static class Program
             {
                 if (words.Length == 0 || !Run(words))
                 {
-                    Console.WriteLine("unknown command; menu: level|unlock|app N, back, scroll N, play; game: gas|brake|left|right|wheel on|off, drag DX, key C|Escape|Space, axis NAME V, tilt X, pause, resume, restart, home, slowmo, camera, tutorial, control MODE, gasmode AUTO|MANUAL, sensitivity V, color R G B, decal N, plate TEXT, tires N, place NAME X Z; frames N, platform NAME");
+                    Console.WriteLine("unknown command (the README lists them)");
                     continue;
                 }
             }

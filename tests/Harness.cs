@@ -16,7 +16,11 @@ public abstract class Harness : IDisposable
         Environment.SetEnvironmentVariable("RISESDK_SETTINGS", Path.Combine(dir, "device.json"));
         Engine.LoadScene();
         Engine.sounds.Clear();
+        Engine.keysDown.Clear();
+        Engine.axes.Clear();
+        Engine.acceleration = Vector3.zero;
         Engine.platform = RuntimePlatform.LinuxPlayer;
+        Time.timeScale = 1f;
         RiseSdk.Instance.calls.Clear();
         RiseSdk.Instance.rewarded = false;
     }

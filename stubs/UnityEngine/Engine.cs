@@ -72,10 +72,6 @@ namespace UnityEngine
                     Destroy(go);
             }
             touching.Clear();
-            keysDown.Clear();
-            axes.Clear();
-            acceleration = Vector3.zero;
-            Time.timeScale = 1f;
         }
 
         private static List<MonoBehaviour> Live()
