@@ -34,16 +34,6 @@ namespace UnityEngine
             return ReferenceEquals(o, null) || o.destroyed;
         }
 
-        public override bool Equals(object other)
-        {
-            return ReferenceEquals(this, other);
-        }
-
-        public override int GetHashCode()
-        {
-            return base.GetHashCode();
-        }
-
         internal Object CloneMembers()
         {
             return (Object)MemberwiseClone();
