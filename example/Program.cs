@@ -146,7 +146,7 @@ public static class Program
             Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "needles speed {0:F1} gear {1:F1} wheel {2:F1} | look color ({3:F1},{4:F1},{5:F1}) shader {6} decal {7} plate {8} tires {9}",
                 car.SpeedInstrument.localEulerAngles.z, car.GearInstrument.localEulerAngles.z, car.SteerWheel.localEulerAngles.z,
                 car.GetComponent<Renderer>().material.color.r, car.GetComponent<Renderer>().material.color.g, car.GetComponent<Renderer>().material.color.b,
-                car.GetComponent<Renderer>().material.shader, car.GetComponent<Renderer>().material.GetTexture("_DecalTex"), PlateRenderer.instance.text,
+                car.GetComponent<Renderer>().material.shader?.name, car.GetComponent<Renderer>().material.GetTexture("_DecalTex")?.name, PlateRenderer.instance.text,
                 string.Join(",", car.tires.Select(t => t.name))));
             Console.WriteLine("screens:" + Shown(InputController.instance.pauseButtonGO, "pausebutton") + (PauseController.isOpen ? " pause" : "") + (GameOverController.isOpen ? " gameover" : "")
                 + (TutorialController.isOpen ? " tutorial" : "") + Shown(InGameController.instance.brokenGlassLeftGO, "glass-left") + Shown(InGameController.instance.brokenGlassRightGO, "glass-right")

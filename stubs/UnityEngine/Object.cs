@@ -69,11 +69,6 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public override string ToString()
-        {
-            return name;
-        }
     }
 
     public sealed class GameObject : Object
@@ -196,8 +191,7 @@ namespace UnityEngine
 
     public enum Space
     {
-        World,
-        Self
+        World
     }
 
     public class Transform : Component
@@ -285,7 +279,7 @@ namespace UnityEngine
 
         public void Translate(Vector3 translation, Space relativeTo)
         {
-            position += relativeTo == Space.World ? translation : rotation * translation;
+            position += translation;
         }
     }
 }

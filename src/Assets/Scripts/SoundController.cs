@@ -55,7 +55,7 @@ public class SoundController : MonoBehaviour
 
     public void endBrakeSound()
     {
-        brakeSource.Stop();
+        stopBrakeSound();
     }
 
     void Update()
