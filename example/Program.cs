@@ -11,7 +11,11 @@ using UnityEngine.UI;
 public static class Program
 {
     private const float FrameTime = 1f / 30f;
-    private static bool inGame;
+
+    private static bool inGame
+    {
+        get { return GameController.instance != null; }
+    }
 
     public static void Main()
     {
@@ -24,6 +28,7 @@ public static class Program
         {
             string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             Console.WriteLine("> " + line);
+            bool wasInGame = inGame;
             try
             {
                 if (words.Length == 0 || !Run(words))
@@ -37,6 +42,8 @@ public static class Program
                 Console.WriteLine("bad command: " + e.Message);
                 continue;
             }
+            if (wasInGame && !inGame)
+                Engine.Frame(FrameTime);
             Show();
         }
     }
@@ -76,7 +83,6 @@ public static class Program
                 case "play":
                     Engine.LoadScene();
                     Scenes.BuildGame();
-                    inGame = true;
                     Engine.Frame(FrameTime);
                     Console.WriteLine("game scene: " + ApplicationController.selectedLevel);
                     return true;
@@ -151,7 +157,7 @@ public static class Program
             Console.WriteLine("screens:" + Shown(InputController.instance.pauseButtonGO, "pausebutton") + (PauseController.isOpen ? " pause" : "") + (GameOverController.isOpen ? " gameover" : "")
                 + (TutorialController.isOpen ? " tutorial" : "") + Shown(InGameController.instance.brokenGlassLeftGO, "glass-left") + Shown(InGameController.instance.brokenGlassRightGO, "glass-right")
                 + (GameController.isOnExtraTimeRoad ? " extratime" : "") + Shown(Scenes.nightLight.light, "nightlight"));
-            Console.WriteLine("traffic:" + string.Concat(Scenes.traffic.Select(ai => " " + ai.name + (ai.isCrashed ? " hit" : "")
+            Console.WriteLine("traffic:" + string.Concat(Scenes.traffic.Select(ai => string.Format(CultureInfo.InvariantCulture, " {0} x {1:F1} z {2:F1}", ai.name, ai.transform.position.x, ai.transform.position.z) + (ai.isCrashed ? " hit" : "")
                 + (ai.stopLightsGO.activeSelf ? " stops" : "") + (ai.headLightsGO.activeSelf ? " headlights" : "") + (ai.yRotation != 0f ? " veer " + ai.yRotation : "") + ";")));
         }
         if (Engine.sounds.Count > 0)

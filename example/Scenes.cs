@@ -9,6 +9,11 @@ public static class Scenes
     public static readonly List<AIController> traffic = new List<AIController>();
     public static LightActive nightLight;
 
+    static Scenes()
+    {
+        Engine.scenes["Menu"] = BuildMenu;
+    }
+
     public static GameObject Make(string name, Transform parent, bool active = true)
     {
         GameObject go = new GameObject(name);
@@ -215,7 +220,7 @@ public static class Scenes
             Tile("bridge", level.transform, 1, new[] { 0 }, 1, 2);
         });
         traffic.Clear();
-        Traffic("Traffic1", new Vector3(0f, 0f, 80f), 40f, true);
+        Traffic("Traffic1", new Vector3(0f, 0f, 20f), 30f, true);
         Traffic("Traffic2", new Vector3(4f, 0f, 160f), 30f, true);
         Traffic("Traffic3", new Vector3(-4f, 0f, 240f), 50f, false);
         Traffic("Traffic4", new Vector3(4f, 0f, 420f), 30f, true);

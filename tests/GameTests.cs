@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 public class GameTests : Harness
@@ -24,6 +25,13 @@ public class GameTests : Harness
         thing.transform.position = new Vector3(x, 0f, z);
         car.currentSpeed = speed;
         Frames(1);
+    }
+
+    private static AIController Traffic(int index, float x, float z)
+    {
+        AIController ai = Scenes.traffic[index];
+        ai.transform.position = new Vector3(x, 0f, z);
+        return ai;
     }
 
     private static void Press(KeyCode key)
@@ -187,7 +195,7 @@ public class GameTests : Harness
     public void AFastHitOnTrafficCrashes()
     {
         StartGame();
-        AIController ai = Scenes.traffic[0];
+        AIController ai = Traffic(0, 0f, 80f);
         Place(car, 0.5f, 72f, 90f);
         Frames(10);
         Assert.Equal(CarStatus.CRASHED, GameController.carStatus);
@@ -202,26 +210,32 @@ public class GameTests : Harness
     public void SlowHitsOnTrafficFromFrontSideAndBack()
     {
         StartGame();
-        AIController ahead = Scenes.traffic[0];
+        AIController ahead = Traffic(0, 0f, 77.5f);
         Place(car, 0f, 72f, 45f);
         Frames(10);
-        Assert.Equal(CarStatus.SMALL_HIT, GameController.carStatus);
-        Assert.InRange(car.transform.position.z, 75f, 76.5f);
         Assert.True(ahead.isCrashed);
         Assert.Equal(new[] { "HORN", "HIT" }, Engine.sounds);
+        Frames(60);
+        Assert.Equal(CarStatus.SMALL_HIT, GameController.carStatus);
+        Assert.InRange(ahead.transform.position.z - car.transform.position.z, 4.4f, 4.8f);
         Place(car, -6f, 72f, 45f);
         Assert.Equal(CarStatus.NORMAL, GameController.carStatus);
 
-        AIController beside = Scenes.traffic[1];
+        AIController beside = Traffic(1, 4f, 160f);
         Place(car, 2f, 160f, 40f);
         Assert.Equal(1f, beside.yRotation);
         Assert.True(beside.isCrashed);
+        Frames(30);
+        Assert.True(beside.transform.position.x > 4.5f);
 
-        AIController behind = Scenes.traffic[3];
+        AIController behind = Traffic(3, 4f, 420f);
         Place(car, 4f, 424.5f, 40f);
         Assert.Equal(CarStatus.SMALL_HIT, GameController.carStatus);
         Assert.Equal(38f, behind.speed, 1);
         Assert.True(behind.isCrashed);
+        float z = behind.transform.position.z;
+        Frames(30);
+        Assert.Equal(z + 38f * car.speedFactor, behind.transform.position.z, 1);
     }
 
     [Fact]
@@ -279,11 +293,45 @@ public class GameTests : Harness
         Assert.Equal(GameStatus.INGAME, GameController.gameStatus);
 
         GameOverController.isOpen = true;
-        Engine.sounds.Clear();
         Press(KeyCode.Escape);
-        GameOverController.isOpen = false;
-        Assert.Equal(GameStatus.INGAME, GameController.gameStatus);
-        Assert.Equal(new[] { "UI_CLICK" }, Engine.sounds);
+        Assert.False(GameOverController.isOpen);
+        AssertMenuIsBack();
+    }
+
+    private static void AssertMenuIsBack()
+    {
+        Assert.Null(GameController.instance);
+        Frames(1);
+        Assert.Equal("citynight", LevelMenuController.instance.LevelPanelList.Find("LevelItem0/Name").GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void HomeFromPauseLoadsTheMenuSceneAtNormalSpeed()
+    {
+        StartGame();
+        input.slowmotionClicked();
+        input.pauseClicked();
+        input.homeClicked();
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(PauseController.isOpen);
+        AssertMenuIsBack();
+    }
+
+    [Fact]
+    public void TrafficDrivesAtItsSpeedBothWaysAndStopsWhilePaused()
+    {
+        StartGame();
+        AIController ahead = Scenes.traffic[1];
+        AIController oncoming = Scenes.traffic[2];
+        float aheadZ = ahead.transform.position.z;
+        float oncomingZ = oncoming.transform.position.z;
+        Frames(30);
+        Assert.Equal(aheadZ + ahead.speed * car.speedFactor, ahead.transform.position.z, 1);
+        Assert.Equal(oncomingZ - oncoming.speed * car.speedFactor, oncoming.transform.position.z, 1);
+        input.pauseClicked();
+        aheadZ = ahead.transform.position.z;
+        Frames(10);
+        Assert.Equal(aheadZ, ahead.transform.position.z);
     }
 
     [Fact]
@@ -360,7 +408,8 @@ public class GameTests : Harness
     {
         StartGame();
         Assert.True(Scenes.nightLight.light.activeSelf);
-        AIController inDark = Scenes.traffic[3];
+        AIController inDark = Traffic(3, 4f, 420f);
+        Frames(1);
         Assert.True(inDark.headLightsGO.activeSelf);
         inDark.transform.position = new Vector3(4f, 0f, 600f);
         Frames(1);

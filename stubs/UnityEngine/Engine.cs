@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): the player loop that a host drives. One Engine.Frame call
 // runs a frame (Start, trigger messages, Update, coroutines); the host gives Input, Screen and
-// Application their values and loads scenes. Also Time, Input, Screen, Application, Debug, coroutines.
+// Application their values, loads scenes and registers the builders that Application.LoadLevel runs by
+// name. Also Time, Input, Screen, Application, Debug, coroutines.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -22,6 +23,7 @@ namespace UnityEngine
         public static int screenWidth = 1280;
         public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
         public static readonly List<string> sounds = new List<string>();
+        public static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 
         private class Routine
         {
@@ -407,6 +409,12 @@ namespace UnityEngine
     public static class Application
     {
         public static RuntimePlatform platform { get { return Engine.platform; } }
+
+        public static void LoadLevel(string name)
+        {
+            Engine.LoadScene();
+            Engine.scenes[name]();
+        }
 
         public static bool CanStreamedLevelBeLoaded(string levelName)
         {

@@ -7,6 +7,7 @@ public class AIController : MonoBehaviour
     public bool isCrashed;
     public float yRotation;
     public float halfLength;
+    public float crashTurnAngle = 20f;
     public AudioType hornType = AudioType.HORN;
     public GameObject stopLightsGO;
     public GameObject headLightsGO;
@@ -17,6 +18,16 @@ public class AIController : MonoBehaviour
     void Awake()
     {
         aiTransform = transform;
+    }
+
+    void Update()
+    {
+        if (GameController.gameStatus == GameStatus.PAUSED)
+        {
+            return;
+        }
+        aiTransform.rotation = Quaternion.Slerp(aiTransform.rotation, Quaternion.Euler(0f, yRotation * crashTurnAngle, 0f), Time.deltaTime);
+        aiTransform.Translate(aiTransform.rotation * new Vector3(0f, 0f, isSameDirection ? speed : -speed) * Time.deltaTime * CarController.instance.speedFactor, Space.World);
     }
 
     public void switchStops(bool on)

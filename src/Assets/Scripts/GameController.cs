@@ -14,6 +14,7 @@ public class GameController : MonoBehaviour
 
     public ParticleSystem crashParticle;
     public float slowmotionTimeScale = 0.5f;
+    public string menuSceneName = "Menu";
 
     private static GameController _instance;
 
@@ -28,6 +29,7 @@ public class GameController : MonoBehaviour
         InputController.resumePressed += resumePressed;
         InputController.restartPressed += restartPressed;
         InputController.slowmotionPressed += slowmotionPressed;
+        InputController.homePressed += homePressed;
         InGameController.screenTimerEnded += screenTimerEnded;
     }
 
@@ -37,6 +39,7 @@ public class GameController : MonoBehaviour
         InputController.resumePressed -= resumePressed;
         InputController.restartPressed -= restartPressed;
         InputController.slowmotionPressed -= slowmotionPressed;
+        InputController.homePressed -= homePressed;
         InGameController.screenTimerEnded -= screenTimerEnded;
     }
 
@@ -108,6 +111,14 @@ public class GameController : MonoBehaviour
         {
             setSlowmotion(!InputController.isSlowMotionActive && slowmotionTimeLeft > 0f);
         }
+    }
+
+    void homePressed()
+    {
+        setSlowmotion(false);
+        PauseController.isOpen = false;
+        GameOverController.isOpen = false;
+        Application.LoadLevel(menuSceneName);
     }
 
     void setSlowmotion(bool active)
