@@ -7,7 +7,6 @@ public class AIController : MonoBehaviour
     public bool isCrashed;
     public float yRotation;
     public float halfLength;
-    public float crashTurnAngle = 20f;
     public AudioType hornType = AudioType.HORN;
     public GameObject stopLightsGO;
     public GameObject headLightsGO;
@@ -26,7 +25,7 @@ public class AIController : MonoBehaviour
         {
             return;
         }
-        aiTransform.rotation = Quaternion.Slerp(aiTransform.rotation, Quaternion.Euler(0f, yRotation * crashTurnAngle, 0f), Time.deltaTime);
+        aiTransform.rotation = Quaternion.Slerp(aiTransform.rotation, Quaternion.Euler(0f, yRotation * 20f, 0f), Time.deltaTime);
         aiTransform.Translate(aiTransform.rotation * new Vector3(0f, 0f, isSameDirection ? speed : -speed) * Time.deltaTime * CarController.instance.speedFactor, Space.World);
     }
 

@@ -14,7 +14,6 @@ public class GameController : MonoBehaviour
 
     public ParticleSystem crashParticle;
     public float slowmotionTimeScale = 0.5f;
-    public string menuSceneName = "Menu";
 
     private static GameController _instance;
 
@@ -118,7 +117,7 @@ public class GameController : MonoBehaviour
         setSlowmotion(false);
         PauseController.isOpen = false;
         GameOverController.isOpen = false;
-        Application.LoadLevel(menuSceneName);
+        Application.LoadLevel("Menu");
     }
 
     void setSlowmotion(bool active)
