@@ -401,6 +401,8 @@ public class GameTests : Harness
             Assert.Equal(1, container.childCount);
             Assert.Equal("tire1(Clone)", container.GetChild(0).name);
         }
+        car.setTires(new CarTire { folder = "lowpoly" });
+        Assert.All(car.tireContainers, container => Assert.Equal("tire0(Clone)", container.GetChild(0).name));
     }
 
     [Fact]

@@ -42,6 +42,9 @@ public class MenuTests : Harness
             Assert.Equal(ABLevelItemState.NeedUpdate, DataController.GetLoadState("Canyon"));
             Assert.Equal("1", newAbCarMag.Instance.levels[4].SubVersion);
             Assert.Equal("http://img/Forest.png", newAbCarMag.Instance.levels[1].sceneBg);
+            newAbCarMag.Instance.levels = null;
+            LevelMenuController.instance.ParseAB_SceneJsonData(RiseSdk.Instance.GetExtraData());
+            Assert.Equal(new[] { null, "Forest", "Snow", "Desert", "Canyon", null }, newAbCarMag.Instance.levels.Select(level => level.id));
         }
         finally
         {

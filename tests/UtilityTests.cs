@@ -59,6 +59,7 @@ public class UtilityTests : Harness
                 }
             });
             string url = prefix + "car.png";
+            string twice = url + "?twice";
             string cached = "/storage/emulated/0/.android/.imgcache/.img/" + AsyncImageDownload.calculateMD5Hash(url);
             try
             {
@@ -77,10 +78,16 @@ public class UtilityTests : Harness
                 AsyncImageDownload.Instance.downloadImage(prefix + "small.png", 9, Loaded);
                 WaitForLoads(5);
                 Assert.All(loaded.Skip(2), load => Assert.Null(load.texture));
+
+                AsyncImageDownload.Instance.downloadImage(twice, 10, Loaded);
+                AsyncImageDownload.Instance.downloadImage(twice, 11, Loaded);
+                WaitForLoads(7);
+                Assert.All(loaded.Skip(5), load => Assert.NotNull(load.texture));
             }
             finally
             {
                 File.Delete(cached);
+                File.Delete(cached.Replace(AsyncImageDownload.calculateMD5Hash(url), AsyncImageDownload.calculateMD5Hash(twice)));
             }
         }
     }

@@ -693,7 +693,7 @@ public class CarController : MonoBehaviour
                 UnityEngine.Object.Destroy(container.GetChild(j).gameObject);
             }
 
-            GameObject newWheel = UnityEngine.Object.Instantiate(CarSelect.Instance.Tiers_Prefab[int.Parse(tire.folder)]) as GameObject;
+            GameObject newWheel = UnityEngine.Object.Instantiate(CarSelect.Instance.Tiers_Prefab[tire.folder.Equals("lowpoly") ? 0 : int.Parse(tire.folder)]) as GameObject;
             tires[i] = newWheel.transform;
             newWheel.transform.parent = container;
             newWheel.transform.localScale = (container.position.y / (0.625996f * transform.localScale.y) * 2f * Vector3.one);

@@ -98,6 +98,7 @@ public class LevelMenuController : MonoBehaviour
         newAbCarMag.Instance.ExtraSceneNum = ABInofList.Count;
         if (newAbCarMag.Instance.levels == null)
         {
+            newAbCarMag.Instance.levels = new List<LevelData>();
             newAbCarMag.Instance.levels.Add(new LevelData());
         }
         for (i = 0, j = ABInofList.Count; i < j; i++)

@@ -212,7 +212,7 @@ public class AsyncImageDownload : MonoBehaviour
 
 	private void AddTexturLevel(string saveName, Texture tex)
 	{
-		levelpic.Add(saveName, tex);
+		levelpic[saveName] = tex;
 	}
 
 	private Texture GetTexturLivel(string key)
