@@ -87,7 +87,7 @@ public class UtilityTests : Harness
             finally
             {
                 File.Delete(cached);
-                File.Delete(cached.Replace(AsyncImageDownload.calculateMD5Hash(url), AsyncImageDownload.calculateMD5Hash(twice)));
+                File.Delete(Path.Combine(Path.GetDirectoryName(cached), AsyncImageDownload.calculateMD5Hash(twice)));
             }
         }
     }
