@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using System.Runtime.CompilerServices;
 
 public class CarController : MonoBehaviour
 {
@@ -70,12 +69,12 @@ public class CarController : MonoBehaviour
     public void AIColliderEnter(CollisionType collisionType, AIController aiController)
     {
         float enemySpeed = aiController.speed;
-        float num = currentSpeed - enemySpeed;
+        float speedDifference = currentSpeed - enemySpeed;
         bool isSameDirection = aiController.isSameDirection;
 
         if (GameController.carStatus == CarStatus.NORMAL && GameController.gameStatus == GameStatus.INGAME)
         {
-            if (!isSameDirection || num >= 35f && !aiController.isCrashed)
+            if (!isSameDirection || speedDifference >= 35f && !aiController.isCrashed)
             {
                 GameController.instance.playerMadeCrash();
                 CameraController.instance.shakeCamera(currentSpeed);
@@ -106,7 +105,7 @@ public class CarController : MonoBehaviour
                 return;
             }
 
-            if (num < 35f && collisionType == CollisionType.RIGHT)
+            if (speedDifference < 35f && collisionType == CollisionType.RIGHT)
             {
                 if (!aiController.isCrashed)
                 {
@@ -120,7 +119,7 @@ public class CarController : MonoBehaviour
 
                 return;
             }
-            if (num < 35f && collisionType == CollisionType.LEFT)
+            if (speedDifference < 35f && collisionType == CollisionType.LEFT)
             {
                 if (!aiController.isCrashed)
                 {
@@ -134,12 +133,12 @@ public class CarController : MonoBehaviour
 
                 return;
             }
-            if (num < 35f && collisionType == CollisionType.FRONT)
+            if (speedDifference < 35f && collisionType == CollisionType.FRONT)
             {
                 GameController.carStatus = CarStatus.SMALL_HIT;
-                Vector3 vector = this.carTransform.position;
-                vector.z = Mathf.Min(vector.z, aiController.aiTransform.position.z - aiController.halfLength - this.halfLength);
-                this.carTransform.position = vector;
+                Vector3 position = this.carTransform.position;
+                position.z = Mathf.Min(position.z, aiController.aiTransform.position.z - aiController.halfLength - this.halfLength);
+                this.carTransform.position = position;
 
                 if (!aiController.isCrashed)
                 {
@@ -152,14 +151,14 @@ public class CarController : MonoBehaviour
                     aiController.isCrashed = true;
                     aiController.switchStops(true);
 
-                    float num2 = this.carTransform.position.x - aiController.transform.position.x;
+                    float xDistance = this.carTransform.position.x - aiController.transform.position.x;
 
-                    if (num2 > 5f)
+                    if (xDistance > 5f)
                     {
                         aiController.yRotation = 1f;
                         return;
                     }
-                    if (num2 >= -5f)
+                    if (xDistance >= -5f)
                     {
                         aiController.yRotation = 0f;
                         return;
@@ -170,7 +169,7 @@ public class CarController : MonoBehaviour
 
                 return;
             }
-            if (num < 35f && collisionType == CollisionType.BACK)
+            if (speedDifference < 35f && collisionType == CollisionType.BACK)
             {
                 GameController.carStatus = CarStatus.SMALL_HIT;
 
@@ -183,13 +182,13 @@ public class CarController : MonoBehaviour
                     aiController.isCrashed = true;
                     aiController.switchStops(true);
 
-                    float num3 = this.carTransform.position.x - aiController.transform.position.x;
-                    if (num3 > 1f)
+                    float xDistance = this.carTransform.position.x - aiController.transform.position.x;
+                    if (xDistance > 1f)
                     {
                         aiController.yRotation = 1f;
                         return;
                     }
-                    if (num3 < -1f)
+                    if (xDistance < -1f)
                     {
                         aiController.yRotation = -1f;
                         return;
@@ -225,9 +224,9 @@ public class CarController : MonoBehaviour
         if (collisionType == CollisionType.FRONT && GameController.gameStatus == GameStatus.INGAME && GameController.carStatus != CarStatus.CRASHED && GameController.carStatus != CarStatus.BLINKING)
         {
             this.currentSpeed = Mathf.Max(0f, Mathf.Min(this.currentSpeed, aiController.speed - 1f));
-            Vector3 vector = this.carTransform.position;
-            vector.z = Mathf.Min(vector.z, aiController.aiTransform.position.z - aiController.halfLength - this.halfLength);
-            this.carTransform.position = vector;
+            Vector3 position = this.carTransform.position;
+            position.z = Mathf.Min(position.z, aiController.aiTransform.position.z - aiController.halfLength - this.halfLength);
+            this.carTransform.position = position;
         }
     }
 
@@ -240,7 +239,6 @@ public class CarController : MonoBehaviour
             yield return new WaitForEndOfFrame();
         }
         isChangingGear = false;
-        yield break;
     }
 
     private void checkRoadCollission()
@@ -349,7 +347,6 @@ public class CarController : MonoBehaviour
         {
             GameController.carStatus = CarStatus.NORMAL;
         }
-        yield break;
     }
 
     private void handleLeftSideHit()
@@ -424,7 +421,7 @@ public class CarController : MonoBehaviour
                 this.soundController.playFromPool(AudioType.SKID);
             }
             this.skidLeftTrail.enabled = true;
-            if ((DataController.instance.qualityLevel) > 0)
+            if (DataController.instance.qualityLevel > 0)
             {
                 this.skidLeftSmoke.Play();
             }
@@ -442,7 +439,7 @@ public class CarController : MonoBehaviour
                 this.soundController.playFromPool(AudioType.SKID);
             }
             this.skidRightTrail.enabled = true;
-            if ((DataController.instance.qualityLevel) > 0)
+            if (DataController.instance.qualityLevel > 0)
             {
                 this.skidRightSmoke.Play();
             }
@@ -476,8 +473,7 @@ public class CarController : MonoBehaviour
     private void makeVulnerable()
     {
         int i = 0;
-        int num = this.renderers.Length;
-        while (i < num)
+        while (i < this.renderers.Length)
         {
             if (this.renderers[i].gameObject.name != "light_ground" && this.renderers[i].gameObject.name != "far_lights"
                 && this.renderers[i].gameObject.name != "stop_left" && this.renderers[i].gameObject.name != "stop_right"
@@ -502,7 +498,7 @@ public class CarController : MonoBehaviour
 
     private void playMuzzle()
     {
-        if ((DataController.instance.qualityLevel) > 0)
+        if (DataController.instance.qualityLevel > 0)
         {
             this.soundController.playFromPool(AudioType.MUZZLE);
             for (int i = 0; i < muzzleParticleSystems.Length; i++)
@@ -535,25 +531,24 @@ public class CarController : MonoBehaviour
 
     private void prepareSkids()
     {
-        Transform[] array = this.tireContainers;
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < this.tireContainers.Length; i++)
         {
-            Transform transform = array[i];
-            if (transform.name.Contains("back_left"))
+            Transform tireContainer = this.tireContainers[i];
+            if (tireContainer.name.Contains("back_left"))
             {
-                GameObject gameObject = UnityEngine.Object.Instantiate(this.skidMark) as GameObject;
-                gameObject.transform.parent = this.carTransform;
-                gameObject.transform.position = new Vector3(transform.position.x, 0.02f, transform.position.z - 0.2f);
-                this.skidLeftTrail = gameObject.GetComponent<TrailRenderer>();
-                this.skidLeftSmoke = gameObject.GetComponent<ParticleSystem>();
+                GameObject skidLeft = UnityEngine.Object.Instantiate(this.skidMark);
+                skidLeft.transform.parent = this.carTransform;
+                skidLeft.transform.position = new Vector3(tireContainer.position.x, 0.02f, tireContainer.position.z - 0.2f);
+                this.skidLeftTrail = skidLeft.GetComponent<TrailRenderer>();
+                this.skidLeftSmoke = skidLeft.GetComponent<ParticleSystem>();
             }
-            if (transform.name.Contains("back_right"))
+            if (tireContainer.name.Contains("back_right"))
             {
-                GameObject gameObject2 = UnityEngine.Object.Instantiate(this.skidMark) as GameObject;
-                gameObject2.transform.parent = this.carTransform;
-                gameObject2.transform.position = new Vector3(transform.position.x, 0.02f, transform.position.z - 0.2f);
-                this.skidRightTrail = gameObject2.GetComponent<TrailRenderer>();
-                this.skidRightSmoke = gameObject2.GetComponent<ParticleSystem>();
+                GameObject skidRight = UnityEngine.Object.Instantiate(this.skidMark);
+                skidRight.transform.parent = this.carTransform;
+                skidRight.transform.position = new Vector3(tireContainer.position.x, 0.02f, tireContainer.position.z - 0.2f);
+                this.skidRightTrail = skidRight.GetComponent<TrailRenderer>();
+                this.skidRightSmoke = skidRight.GetComponent<ParticleSystem>();
             }
         }
     }
@@ -672,7 +667,7 @@ public class CarController : MonoBehaviour
         }
 
         var tirePrefab = "";
-        if ((DataController.instance.qualityLevel) > 0 || !tire.folder.Equals("lowpoly"))
+        if (DataController.instance.qualityLevel > 0 || !tire.folder.Equals("lowpoly"))
         {
             tirePrefab = "Tires/" + tire.folder + "/model";
         }
@@ -693,7 +688,7 @@ public class CarController : MonoBehaviour
                 UnityEngine.Object.Destroy(container.GetChild(j).gameObject);
             }
 
-            GameObject newWheel = UnityEngine.Object.Instantiate(CarSelect.Instance.Tiers_Prefab[tire.folder.Equals("lowpoly") ? 0 : int.Parse(tire.folder)]) as GameObject;
+            GameObject newWheel = UnityEngine.Object.Instantiate(CarSelect.Instance.Tiers_Prefab[tire.folder.Equals("lowpoly") ? 0 : int.Parse(tire.folder)]);
             tires[i] = newWheel.transform;
             newWheel.transform.parent = container;
             newWheel.transform.localScale = (container.position.y / (0.625996f * transform.localScale.y) * 2f * Vector3.one);
@@ -934,8 +929,7 @@ public class CarController : MonoBehaviour
                         if (this.currentBlinkDuration > this.singleblinkDuration)
                         {
                             int l = 0;
-                            int num = this.renderers.Length;
-                            while (l < num)
+                            while (l < this.renderers.Length)
                             {
                                 if (this.renderers[l].gameObject.name != "light_ground" && this.renderers[l].gameObject.name != "far_lights" 
                                     && this.renderers[l].gameObject.name != "stop_left" && this.renderers[l].gameObject.name != "stop_right" 
