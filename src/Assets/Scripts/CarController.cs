@@ -241,7 +241,7 @@ public class CarController : MonoBehaviour
         isChangingGear = false;
     }
 
-    private void checkRoadCollission()
+    private void checkRoadCollision()
     {
         if (!this.canHitRoadSide && this.carTransform.position.x < this.availableRoadWidth - 0.25f && this.carTransform.position.x > -this.availableRoadWidth + 0.25f)
         {
@@ -883,7 +883,7 @@ public class CarController : MonoBehaviour
                 if (GameController.gameStatus == GameStatus.INGAME)
                 {
                     steeringAngle = InputController.steeringAngle;
-                    GearTransfrom();
+                    updateNeedles();
                 }
                 this.zRotationSpeed = zRotationConstant + (this.currentSpeed * zRotationFactor);
                 this.yRotationSpeed = yRotationConstant + (this.currentSpeed * yRotationFactor);
@@ -896,7 +896,7 @@ public class CarController : MonoBehaviour
                 carTransform.rotation = Quaternion.Slerp(carTransform.rotation, targetRotation, Time.deltaTime * yanaYatmaSmooth);
                 carTransform.Translate(new Vector3(carTransform.rotation.z * this.currentStrafeSpeed * Time.deltaTime / this.zRotationCameraMultiplier, 0, this.currentSpeed * Time.deltaTime * speedFactor), Space.World);
 
-                this.checkRoadCollission();
+                this.checkRoadCollision();
                 this.soundController.setCarEngineSoundPitch(this.currentRPM / this.maxRPM + 1f + this.cachedCarData.enginePitchModifier);
                 if (ApplicationController.gameType == GameType.FREEROAM && ApplicationController.laneType == LaneType.TWOLANES)
                 {
@@ -959,33 +959,33 @@ public class CarController : MonoBehaviour
                 }
             }
         }
-        SpecailCar();
+        SpecialCar();
     }
-    private void SpecailCar()
+    private void SpecialCar()
     {
     }
     public float steeringAngleFactorImpx = 1.8f;
     public float steeringAngleFactorImpy = 1.8f;
     public float steeringAngleFactorImpz = 1.8f;
-    private void GearTransfrom()
+    private void updateNeedles()
     {
         if (lastGear != currentGear)
         {
-            laststeeringAngle = TurnAngleGear(lastGear);
+            gearNeedleAngle = TurnAngleGear(lastGear);
             lastGear = currentGear;
-            cursteeringAngle = TurnAngleGear(currentGear);
+            targetGearNeedleAngle = TurnAngleGear(currentGear);
         }
         if (lastSpeed != currentSpeed)
         {
-            laststeeringAngle_Speed = TurnAngleSpeed(lastSpeed);
+            speedNeedleAngle = TurnAngleSpeed(lastSpeed);
             lastSpeed = currentSpeed;
-            cursteeringAngle_Speed = TurnAngleSpeed(currentSpeed);
+            targetSpeedNeedleAngle = TurnAngleSpeed(currentSpeed);
         }
-        laststeeringAngle_Speed = Mathf.MoveTowards(laststeeringAngle_Speed, cursteeringAngle_Speed, 5 * Time.deltaTime);
-        SpeedInstrument.localEulerAngles = new Vector3(24.971f + offsetAnglex, 0, -20 * laststeeringAngle_Speed + offsetAngle);
+        speedNeedleAngle = Mathf.MoveTowards(speedNeedleAngle, targetSpeedNeedleAngle, 5 * Time.deltaTime);
+        SpeedInstrument.localEulerAngles = new Vector3(24.971f + offsetAnglex, 0, -20 * speedNeedleAngle + offsetAngle);
 
-        laststeeringAngle = Mathf.MoveTowards(laststeeringAngle, cursteeringAngle, 2 * Time.deltaTime);
-        GearInstrument.localEulerAngles = new Vector3(24.971f + offsetAnglex, 0, -20 * laststeeringAngle + offsetAngle);
+        gearNeedleAngle = Mathf.MoveTowards(gearNeedleAngle, targetGearNeedleAngle, 2 * Time.deltaTime);
+        GearInstrument.localEulerAngles = new Vector3(24.971f + offsetAnglex, 0, -20 * gearNeedleAngle + offsetAngle);
     }
     public int lastGear;
     private float TurnAngleGear(int now)
@@ -1049,10 +1049,10 @@ public class CarController : MonoBehaviour
         }
         return -1.66f;
     }
-    private float laststeeringAngle;
-    private float cursteeringAngle;
-    private float laststeeringAngle_Speed;
-    private float cursteeringAngle_Speed;
+    private float gearNeedleAngle;
+    private float targetGearNeedleAngle;
+    private float speedNeedleAngle;
+    private float targetSpeedNeedleAngle;
 
     public Transform GearInstrument;
     public Transform SpeedInstrument;
