@@ -28,10 +28,10 @@ public class LevelMenuController : MonoBehaviour
         GarageController.instance.display();
     }
 
-    public void buttonLevelClicked(int levelidex)
+    public void buttonLevelClicked(int levelIndex)
     {
         MenuSoundController.instance.playFromPool(AudioType.UI_CLICK);
-        SelectScene(newAbCarMag.Instance.levels[levelidex]);
+        SelectScene(newAbCarMag.Instance.levels[levelIndex]);
         StartCoroutine("delayShow");
     }
 
@@ -75,49 +75,46 @@ public class LevelMenuController : MonoBehaviour
         {
             if (i < 8)
             {
-                Transform lavelitem = LevelPanelList.Find("LevelItem" + i.ToString());
-                lavelitem.GetComponent<LevelItem>().UpdateState(i);
+                Transform levelItem = LevelPanelList.Find("LevelItem" + i.ToString());
+                levelItem.GetComponent<LevelItem>().UpdateState(i);
             }
             else
             {
-                LevelPanelList.GetComponent<GridAndLoop>().onInitializeItem += UpScroolItem;
+                LevelPanelList.GetComponent<GridAndLoop>().onInitializeItem += UpdateScrollItem;
             }
         }
     }
 
-    void UpScroolItem(GameObject item, int index, int realIndex)
+    void UpdateScrollItem(GameObject item, int index, int realIndex)
     {
         item.GetComponent<LevelItem>().UpdateState(realIndex);
     }
     public void ParseAB_SceneJsonData(string extraData)
     {
-        List<JSONObject> ABInofList = new JSONObject(extraData, -2, false, false)["scenes"].list;
-        int i = 0;
-        int j = 0;
-        JSONObject tempjson = null;
-        newAbCarMag.Instance.ExtraSceneNum = ABInofList.Count;
+        List<JSONObject> sceneList = new JSONObject(extraData, -2, false, false)["scenes"].list;
+        newAbCarMag.Instance.ExtraSceneNum = sceneList.Count;
         if (newAbCarMag.Instance.levels == null)
         {
             newAbCarMag.Instance.levels = new List<LevelData>();
             newAbCarMag.Instance.levels.Add(new LevelData());
         }
-        for (i = 0, j = ABInofList.Count; i < j; i++)
+        for (int i = 0; i < sceneList.Count; i++)
         {
             if (newAbCarMag.Instance.levels.Count < (i + 2))
             {
                 newAbCarMag.Instance.levels.Add(new LevelData());
             }
-            tempjson = ABInofList[i];
-            newAbCarMag.Instance.levels[i + 1].sceneBg = tempjson["SceneBg"].str.Replace("\\", string.Empty);
-            newAbCarMag.Instance.levels[i + 1].Subpkg = tempjson["SubPackage"].str;
-            newAbCarMag.Instance.levels[i + 1].id = tempjson["SceneName"].str;
-            newAbCarMag.Instance.levels[i + 1].SubVersion = tempjson["Subversion"].str;
-            SetLevelScenState(newAbCarMag.Instance.levels[i + 1], i + 1);
+            JSONObject sceneJson = sceneList[i];
+            newAbCarMag.Instance.levels[i + 1].sceneBg = sceneJson["SceneBg"].str.Replace("\\", string.Empty);
+            newAbCarMag.Instance.levels[i + 1].Subpkg = sceneJson["SubPackage"].str;
+            newAbCarMag.Instance.levels[i + 1].id = sceneJson["SceneName"].str;
+            newAbCarMag.Instance.levels[i + 1].SubVersion = sceneJson["Subversion"].str;
+            SetLevelSceneState(newAbCarMag.Instance.levels[i + 1], i + 1);
         }
         newAbCarMag.Instance.levels.Add(new LevelData());
     }
     public const string SD_card_ABPath = "/storage/emulated/0/.android/.xxracefever/";
-    private void SetLevelScenState(LevelData level, int index)
+    private void SetLevelSceneState(LevelData level, int index)
     {
         if (DataController.GetLoadSceneVersion(level.id) == "error")
         {
@@ -129,8 +126,8 @@ public class LevelMenuController : MonoBehaviour
             {
                 return;
             }
-            bool SceneResExit = IsOpenednotherApp((level.id + level.SubVersion).ToLower());
-            if (SceneResExit == false)
+            bool sceneResExists = IsOpenedAnotherApp((level.id + level.SubVersion).ToLower());
+            if (sceneResExists == false)
             {
                 DataController.SaveLoadState(level.id, ABLevelItemState.NeedRelease);
             }
@@ -139,9 +136,9 @@ public class LevelMenuController : MonoBehaviour
                 DataController.SaveLoadState(level.id, ABLevelItemState.CanPlay);
                 return;
             }
-            bool bExitPkg = IsDownloadotherApp(level.Subpkg, level.SubVersion);
+            bool pkgExists = IsDownloadedOtherApp(level.Subpkg, level.SubVersion);
 
-            if (bExitPkg == false)
+            if (pkgExists == false)
             {
                 DataController.SaveLoadState(level.id, ABLevelItemState.NeedLoad);
             }
@@ -149,15 +146,15 @@ public class LevelMenuController : MonoBehaviour
         else
         {
             DataController.SaveLoadState(level.id, ABLevelItemState.NeedUpdate);
-            if (IsOpenednotherApp((level.id + level.SubVersion).ToLower()))
+            if (IsOpenedAnotherApp((level.id + level.SubVersion).ToLower()))
             {
                 DataController.SaveLoadState(level.id, ABLevelItemState.CanPlay);
                 DataController.SaveLoadSceneVersion(level.id, level.SubVersion);
                 return;
             }
             newAbCarMag.Instance.levels[index].SubVersion = DataController.GetLoadSceneVersion(level.id);
-            bool bExitPkg = IsDownloadotherApp(level.Subpkg, level.SubVersion);
-            if (bExitPkg && RiseSdk.Instance.GetConfig(level.Subpkg, 9) == level.SubVersion)
+            bool pkgExists = IsDownloadedOtherApp(level.Subpkg, level.SubVersion);
+            if (pkgExists && RiseSdk.Instance.GetConfig(level.Subpkg, 9) == level.SubVersion)
             {
                 DataController.SaveLoadState(level.id, ABLevelItemState.NeedRelease);
             }
@@ -173,7 +170,7 @@ public class LevelMenuController : MonoBehaviour
     }
 
 
-    public static bool IsSenceResExit(string sceneName)
+    public static bool IsSceneResExist(string sceneName)
     {
         string _path = SD_card_ABPath + sceneName.ToLower();
         if(File.Exists(_path))
@@ -189,7 +186,7 @@ public class LevelMenuController : MonoBehaviour
     }
 
 
-    public static bool IsDownloadotherApp(string otherpkgName, string VersionName)
+    public static bool IsDownloadedOtherApp(string otherpkgName, string VersionName)
     {
         if (RiseSdk.Instance.HasApp(otherpkgName) && RiseSdk.Instance.GetConfig(otherpkgName, 9) == VersionName)
         {
@@ -197,13 +194,12 @@ public class LevelMenuController : MonoBehaviour
         }
         return false;
     }
-    public static bool IsDownloadotherAppbycar(string otherpkgName)
+    public static bool IsDownloadedOtherAppByCar(string otherpkgName)
     {
-        bool _isDownload = RiseSdk.Instance.HasApp(otherpkgName);
-        return _isDownload;
+        return RiseSdk.Instance.HasApp(otherpkgName);
     }
 
-    public static bool IsOpenednotherApp(string LevelName)
+    public static bool IsOpenedAnotherApp(string LevelName)
     {
         string _path = LevelMenuController.SD_card_ABPath + LevelName.ToLower();
         if (File.Exists(_path))
