@@ -101,7 +101,7 @@ public class AsyncImageDownload : MonoBehaviour
 				//直接用缓存成字节流图片，可以减少一次读取压力。
 				texture.LoadImage(pngData);
 				
-				AddTexturLevel(saveName, texture);
+				AddLevelTexture(saveName, texture);
 				if (completeEvent != null)
 				{
 					completeEvent(defImgPath + saveName, texture, key);
@@ -137,7 +137,7 @@ public class AsyncImageDownload : MonoBehaviour
 			filePath = string.Empty;
 		}
 		filePath = "file:///" + filePath + saveName;
-		if(GetTexturLivel(saveName) == null)
+		if(GetLevelTexture(saveName) == null)
 		{
 			WWW www = new WWW(filePath);
 			yield return www;
@@ -152,7 +152,7 @@ public class AsyncImageDownload : MonoBehaviour
 					
 					if(!levelpic.ContainsKey(saveName))
 					{
-						AddTexturLevel(saveName, texture);
+						AddLevelTexture(saveName, texture);
 					}
 										
 					if (completeEvent != null)
@@ -181,7 +181,7 @@ public class AsyncImageDownload : MonoBehaviour
 		{
 			if (completeEvent != null)
 			{
-				completeEvent(filePath, GetTexturLivel(saveName), key);
+				completeEvent(filePath, GetLevelTexture(saveName), key);
 			}
 		}
 	}
@@ -210,12 +210,12 @@ public class AsyncImageDownload : MonoBehaviour
 		return stringBuilder.ToString();
 	}
 
-	private void AddTexturLevel(string saveName, Texture tex)
+	private void AddLevelTexture(string saveName, Texture tex)
 	{
 		levelpic[saveName] = tex;
 	}
 
-	private Texture GetTexturLivel(string key)
+	private Texture GetLevelTexture(string key)
 	{
 		if(levelpic.ContainsKey(key))
 		{

@@ -10,13 +10,13 @@ public class LevelItem : MonoBehaviour
 	public GameObject Release;
 	public Texture leveltex;
 
-	private int levelidex;
+	private int levelIndex;
 	private bool COMINGSOON = false;
 	
 	private int cacheIdx = -1;
 	private string levelName = "snow";
 	
-	private bool Inad = false;
+	private bool isInAd = false;
 	
 	public int levelCoin = 20000;
 
@@ -27,12 +27,12 @@ public class LevelItem : MonoBehaviour
 
 	public void buttonLevelClicked()
 	{
-		if(Inad)
+		if(isInAd)
 		{
 			return;
 		}
 		ApplicationController.selectedLevel = levelName;
-		LevelMenuController.instance.buttonLevelClicked (levelidex);
+		LevelMenuController.instance.buttonLevelClicked (levelIndex);
 	}
 
 	public void UpdateState(int index)
@@ -43,7 +43,7 @@ public class LevelItem : MonoBehaviour
 		transform.Find ("img").GetComponent<RawImage> ().material = null;
 		transform.FindChild ("Name").GetComponent<Text> ().text = newAbCarMag.Instance.levels [index].id;
 		levelName = newAbCarMag.Instance.levels [index].id;
-		levelidex = index;
+		levelIndex = index;
 		transform.FindChild("Name").gameObject.SetActive(true);
 	}
 
@@ -67,12 +67,12 @@ public class LevelItem : MonoBehaviour
 		{
 			string colorChannel   = RiseSdk.Instance.GetConfig(1);
 			string chanNum = RiseSdk.Instance.GetConfig(10);
-			string newUrl = newAbCarMag.Instance.levels[levelidex].Subpkg+"&referrer=utm_source%3DFrom_"+colorChannel+"_"+chanNum;
+			string newUrl = newAbCarMag.Instance.levels[levelIndex].Subpkg+"&referrer=utm_source%3DFrom_"+colorChannel+"_"+chanNum;
 			RiseSdk.Instance.GetApp (newUrl);
 			StartCoroutine ("freshitem");
 		} 
 		else if (itemState == ABLevelItemState.NeedRelease) {
-			RiseSdk.Instance.LaunchApp (newAbCarMag.Instance.levels [levelidex].Subpkg);
+			RiseSdk.Instance.LaunchApp (newAbCarMag.Instance.levels [levelIndex].Subpkg);
 			StartCoroutine ("freshitem");
 		}
 	}
@@ -93,7 +93,7 @@ public class LevelItem : MonoBehaviour
 		Download.SetActive (false);
 		Release.SetActive (false);
 		Updating.SetActive (false);
-		UpdateLoadState (levelidex);
+		UpdateLoadState (levelIndex);
 	}
 
 	public void UnLockNewLevel()
@@ -145,14 +145,14 @@ public class LevelItem : MonoBehaviour
 	{
 			RiseSdkListener.OnRewardAdEvent += OnFreeLevelSuccess;
 			RiseSdk.Instance.ShowRewardAd(100);
-		StartCoroutine ("dealayAD");
+		StartCoroutine ("delayAD");
 
 	}
 
-	private IEnumerator dealayAD()
+	private IEnumerator delayAD()
 	{
-		Inad = true;
+		isInAd = true;
 		yield return new WaitForSeconds (1.0f);
-		Inad = false;
+		isInAd = false;
 	}
 }
