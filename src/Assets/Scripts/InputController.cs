@@ -253,7 +253,7 @@ public class InputController : MonoBehaviour
 
     public void steerDragged(BaseEventData pData)
     {
-        steeringAngle = Mathf.Clamp(steeringAngle + ((PointerEventData)pData).delta.x / (float)Screen.width * 20, -1, 1);
+        steeringAngle = Mathf.Clamp(steeringAngle + ((PointerEventData)pData).delta.x / Screen.width * 20, -1, 1);
     }
 
     public void steerLeftPressed(bool isPressed)
